@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class ResetVariable
+{	
+	System.Threading.Timer timer;
+
+	bool set;
+	float delayTime = 1f;
+	
+	public float DelayTime
+	{
+		get { return delayTime; }
+		set { delayTime = value; }
+	}
+	
+	public bool Set 
+	{
+		get { return set; }
+		set {
+			set = value;
+			
+			if (set) 
+			{
+				System.Threading.TimerCallback timerDelegate = delegate (object state) 
+				{
+					Set = false;
+					timer.Dispose ();
+				};
+
+				timer = new System.Threading.Timer (timerDelegate, null, (int)(delayTime * 1000), System.Threading.Timeout.Infinite);
+			} 
+			else 
+			{
+				if(timer != null)
+					timer.Dispose ();
+			}
+		}
+	}
+}
