@@ -116,7 +116,7 @@ public class GameManager : MonoBehaviour {
 
 	void LateUpdate() {
 		BoundsTest();
-		if (mode == GameMode.ADVENTURE && State == GameState.PLAY) {
+		if (mode == GameMode.VS && State == GameState.PLAY) {
 			int count = 0;
 			for (int i = 0; i < scores.Length; i++) {
 				if (scores[i] >= 500) {
