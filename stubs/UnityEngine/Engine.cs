@@ -16,6 +16,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		internal static readonly List<string> buildOrder = new List<string>();
 		internal static readonly List<GameObject> scene = new List<GameObject>();
+		internal static readonly List<Collider> colliders = new List<Collider>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly HashSet<Object> pendingDestroy = new HashSet<Object>();
@@ -119,6 +120,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			pendingDestroy.Clear();
 			Physics.Reset();
+			colliders.Clear();
 			Application.loadedLevelName = name;
 			Application.loadedLevel = buildOrder.IndexOf(name);
 			Log("load " + name);
@@ -149,6 +151,7 @@ namespace UnityEngine
 			if (!(obj is GameObject go)) {
 				obj.destroyed = true;
 				((Component)obj).gameObject.components.Remove((Component)obj);
+				colliders.Remove(obj as Collider);
 				return;
 			}
 			var all = go.GetComponentsInChildren<Transform>();
@@ -159,6 +162,7 @@ namespace UnityEngine
 				t.gameObject.destroyed = true;
 				scene.Remove(t.gameObject);
 			}
+			colliders.RemoveAll(c => c.Dead);
 		}
 
 		internal static void Step(Coroutine co)

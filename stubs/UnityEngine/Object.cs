@@ -73,6 +73,7 @@ namespace UnityEngine
 		{
 			c.gameObject = this;
 			components.Add(c);
+			if (c is Collider collider) Host.colliders.Add(collider);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

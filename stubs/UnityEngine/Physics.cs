@@ -129,19 +129,21 @@ namespace UnityEngine
 
 		internal static void Reset() { contacts.Clear(); }
 
-		static Collider[] Active() { return Host.Live().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToArray(); }
+		static Collider[] Active() { return Host.colliders.Where(c => c.enabled && !c.gameObject.prefab && !c.Dead).ToArray(); }
 
-		static Collider[] InMask(int mask) { return Active().Where(c => (mask & (1 << c.gameObject.layer)) != 0).ToArray(); }
+		static Collider[] InMask(int mask) { return Host.colliders.Where(c => (mask & (1 << c.gameObject.layer)) != 0 && c.enabled && !c.gameObject.prefab && !c.Dead).ToArray(); }
 
 		internal static void Step()
 		{
 			var all = Active();
+			var centers = all.Select(c => c.WorldCenter).ToArray();
+			var radii = all.Select(c => c.WorldRadius).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Length; i++) {
 				for (int j = i + 1; j < all.Length; j++) {
 					Collider a = all[i], b = all[j];
-					if (a.gameObject == b.gameObject || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform)) continue;
-					if (Vector3.Distance(a.WorldCenter, b.WorldCenter) > a.WorldRadius + b.WorldRadius || !a.Overlaps(b)) continue;
+					if ((centers[i] - centers[j]).sqrMagnitude > (radii[i] + radii[j]) * (radii[i] + radii[j])) continue;
+					if (a.gameObject == b.gameObject || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform) || !a.Overlaps(b)) continue;
 					now.Add(a.id < b.id ? (a, b) : (b, a));
 				}
 			}
