@@ -95,6 +95,7 @@ public class GuiTests
 	}
 
 	[Fact]
+	// Rules: the pause highlight wraps both ways; Action1 (pull) and Action3 (partner powerup) do nothing while paused.
 	public void PausedMenuWrapsAndRefusesActions()
 	{
 		Game.Load("ADVENTURE");
@@ -106,6 +107,7 @@ public class GuiTests
 		Game.Play("1");
 		Game.Play("1 Vertical-2=-1");
 		Assert.Contains("RESUME (active) | MENU (body) | QUIT (body)", Game.Screen);
+		Assert.NotEqual(PowerupName.NONE, P(1).powerupHeld);
 		Game.Play("1 Action1-1 Action3-1");
 		Assert.False(P(2).powerupArray[(int)P(1).powerupHeld].Active);
 		Assert.Equal(LayerMask.NameToLayer("Player"), P(2).gameObject.layer);
@@ -123,5 +125,7 @@ public class GuiTests
 		Game.Play("1 Action1-1");
 		Game.Play("1");
 		Assert.Equal(3, Game.Log.Split("load ADVENTURE").Length);
+		Assert.Equal(GameState.PLAY, GameManager.State);
+		Assert.Equal(1, Time.timeScale);
 	}
 }
