@@ -308,7 +308,7 @@ namespace UnityEngine
 			if (from is Behaviour b) ((Behaviour)to).isEnabled = b.isEnabled;
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (engine ? Collection(f.FieldType) : !((f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialisable(f.FieldType))) continue;
 					f.SetValue(to, engine ? Remap(f.GetValue(from), map) : Value(f.GetValue(from), map));
 				}
@@ -322,7 +322,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && Serialisable(t.GetElementType());
 			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serialisable(t.GetGenericArguments()[0]);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-				|| t.Assembly == typeof(Object).Assembly && (t.IsValueType || t.IsSerializable) || t.IsSerializable && !t.IsAbstract;
+				|| t.Assembly == typeof(Object).Assembly && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false)) || t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract;
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
