@@ -111,4 +111,72 @@ public class PlayTests
 		Assert.Equal(4, Speed(edge));
 		Assert.True(edge.transform.position.magnitude < 37.5f, "" + edge.transform.position);
 	}
+
+	[Fact]
+	public void PlayersDieOnEnemiesBreakTheTetherAndRespawnInvincible()
+	{
+		Game.Load("ADVENTURE");
+		Enemy(-6.5f, -1);
+		Game.Seconds(0.6f);
+		Assert.False(Pl(1).Active);
+		Assert.False(T.Active);
+		Assert.Empty(Parts);
+		Assert.Contains("sound Audio/PlayerDie", Game.Log);
+		foreach (var e in Game.Tagged("Enemy")) Object.Destroy(e);
+		Game.Seconds(3.2f);
+		Assert.False(Pl(1).Active);
+		Game.Seconds(0.4f);
+		Assert.True(Pl(1).Active);
+		Assert.True(Pl(1).Invincible);
+		Assert.Contains("sound Audio/PlayerRespawn", Game.Log);
+		Enemy(P(1).position.x, P(1).position.z);
+		Game.Seconds(0.6f);
+		Assert.True(Pl(1).Active);
+		Game.Load("ADVENTURE");
+		Enemy(-6.5f, -1);
+		Enemy(6.5f, -1);
+		Game.Seconds(0.6f);
+		Assert.Equal(GameState.PLAYEND, GameManager.State);
+	}
+
+	[Fact]
+	public void UntetheredPlayersWhoTouchReconnect()
+	{
+		Game.Load("ADVENTURE");
+		T.Active = false;
+		for (int i = 0; i < 30 && !T.Active; i++) Game.Play("1 Horizontal-1 Horizontal-2=-1");
+		Joined();
+		Assert.True(Pl(1).Tethered && Pl(2).Tethered);
+		Assert.Equal(0, Game.Get<Bloom>("MainCamera").bloomThreshhold);
+		Assert.Contains("sound Audio/Reconnect", Game.Log);
+	}
+
+	[Fact]
+	public void CameraFollowsThePlayersCentreAndPullsBack()
+	{
+		Game.Load("ADVENTURE");
+		var cam = Game.Find("MainCamera").transform;
+		float y = cam.position.y;
+		Game.Seconds(1, "Horizontal-1=-1 Vertical-2");
+		Game.Seconds(1.5f);
+		Near(new Vector3(-9, 49, -22.8f), cam.position, 1);
+		Assert.True(cam.position.y > y + 10);
+	}
+
+	[Fact]
+	public void GrassGrowsInsideTheArenaAndTuftsShrinkUnderPlayers()
+	{
+		Game.Load("ADVENTURE");
+		var v = Game.Get<MeshFilter>("Grass").mesh.vertices;
+		Assert.InRange(v.Length / 4, 4900, 5100);
+		Assert.True(v.All(p => new Vector2(p.x, p.z).magnitude < 45));
+		var tuft = Game.Find("Grass").transform.Cast<Transform>().First();
+		Game.Seconds(0.2f, "Vertical-1");
+		Game.Seconds(0.5f);
+		float small = tuft.localScale.x;
+		Assert.True(small < 0.6f, "" + small);
+		Game.Seconds(0.5f, "Vertical-1=-1");
+		Game.Seconds(1);
+		Assert.True(tuft.localScale.x > small + 0.05f, "" + tuft.localScale);
+	}
 }
