@@ -64,7 +64,7 @@ public class PlayTests
 	{
 		Game.Load("ADVENTURE");
 		Game.Play("1 Action1-1");
-		Game.Seconds(0.6f);
+		Game.Seconds(0.8f);
 		float x = P(2).position.x;
 		Assert.InRange(x, -17, -15);
 		Game.Seconds(0.6f, "Action1-1");
@@ -107,7 +107,7 @@ public class PlayTests
 		Object.Destroy(wall);
 		Place(-5, -31, 5, -31);
 		var edge = Enemy(0, -34);
-		Game.Seconds(1.2f);
+		Game.Seconds(1.1f);
 		Assert.Equal(4, Speed(edge));
 		Assert.True(edge.transform.position.magnitude < 37.5f, "" + edge.transform.position);
 	}
@@ -178,5 +178,29 @@ public class PlayTests
 		Game.Seconds(0.5f, "Vertical-1=-1");
 		Game.Seconds(1);
 		Assert.True(tuft.localScale.x > small + 0.05f, "" + tuft.localScale);
+	}
+
+	[Fact]
+	public void TetherHookedOnAPillarIsMeasuredAlongItsParts()
+	{
+		Game.Load("ADVENTURE");
+		Game.Seconds(0.8f, "Vertical-1 Vertical-2");
+		Game.Seconds(1.5f, "Vertical-1 Vertical-2 Horizontal-1=-1 Horizontal-2");
+		Game.Seconds(1);
+		Assert.Equal(3, Parts.Count);
+		Assert.InRange(Parts.Sum(g => g.transform.localScale.z), 54, 56);
+		Assert.True(Vector3.Distance(P(1).position, P(2).position) < 45);
+	}
+
+	[Fact]
+	public void WonLevelLetsPlayersOutRightInACorridorAndHoldsBackTheLeader()
+	{
+		Game.Load("ADVENTURE");
+		Game.Tagged("LevelContainer")[0].GetComponent<Level>().InputLevelData(1, WinCondition.ELIMINATION, 0);
+		Game.Seconds(2.5f, "Horizontal-1 Horizontal-2 Vertical-2=0.3");
+		Near(new Vector3(40, 0, 0), P(1).position);
+		Assert.Equal(12, P(2).position.z);
+		Game.Seconds(1.5f, "Horizontal-2");
+		Assert.InRange(P(2).position.x - P(1).position.x, 25, 31);
 	}
 }
