@@ -76,8 +76,8 @@ public class FlowTests
 		int score = GameManager.GetScores()[1];
 		Assert.True(GameManager.GetScores()[0] == 0 && score >= 100);
 		Hold(2, PowerupName.SEED, 1);
-		var near = Slimey(5, -12).GetComponent<Enemy>();
 		var far = Slimey(5, 35).GetComponent<Enemy>();
+		var near = Slimey(5, -12).GetComponent<Enemy>();
 		Game.Play("1 Action3-2");
 		Assert.Contains("<NONE> | <HUD2> | BRAMBLELASH", Game.Screen);
 		Game.Seconds(1.8f);
