@@ -32,20 +32,14 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void FourthWavesPowerupIsTakenByWalkingAndSharedWithThePartner()
+	public void PowerupIsTakenByWalkingSharedWithThePartnerAndAppearsEveryFourthWave()
 	{
 		Game.Load("ADVENTURE");
-		for (int i = 0; i < 3; i++) Lv.SpawnWave();
-		Game.Play("1");
-		Assert.Empty(Game.Tagged("Powerup"));
-		Lv.SpawnWave();
-		Game.Play("30");
-		var powerup = Game.Tagged("Powerup").Single();
+		var powerup = (GameObject)Object.Instantiate(Lv.powerup, new Vector3(-5, 0, -6), Quaternion.identity);
+		Game.Seconds(0.5f);
 		var type = powerup.GetComponent<PowerupObject>().type;
 		Assert.InRange(type, PowerupName.SPEED, PowerupName.SEED);
-		var to = powerup.transform.position.normalized;
-		P(1).transform.position = powerup.transform.position - to * 3;
-		Game.Play(string.Format("20 Horizontal-1={0} Vertical-1={1}", to.x, to.z));
+		Game.Play("20 Vertical-1=-1");
 		int uses = P(1).powerupArray[(int)type].maxUses;
 		Assert.Contains("<" + type + "> | <HUD1> | " + uses + " (title) | <NONE> | <HUD2>", Game.Screen);
 		Assert.Contains("sound Audio/Powerup", Game.Log);
@@ -53,6 +47,13 @@ public class FlowTests
 		Assert.True(P(1).powerupArray[(int)type].Active && P(2).powerupArray[(int)type].Active);
 		Assert.Contains("sound Audio/PowerupActivate", Game.Log);
 		Assert.Equal(uses - 1, P(1).powerupUses);
+		Game.Seconds(0.5f);
+		for (int i = 0; i < 3; i++) Lv.SpawnWave();
+		Game.Play("1");
+		Assert.Empty(Game.Tagged("Powerup"));
+		Lv.SpawnWave();
+		Game.Play("1");
+		Assert.Single(Game.Tagged("Powerup"));
 	}
 
 	[Fact]
