@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +55,7 @@ public class FlowTests
 		Assert.Single(Game.Tagged("Powerup"));
 	}
 
+	// Speed, bomb, seed and supertether in turn, each shared with the tethered partner.
 	[Fact]
 	public void PowerupsTakeEffectForTheirTimeAndUses()
 	{
@@ -115,6 +115,7 @@ public class FlowTests
 		Assert.Equal(2, Enemies);
 	}
 
+	// The surround group alone cannot fill the first wave's single enemy.
 	[Fact]
 	public void WavesStopAtTwentyFiveEnemiesAndReportWhenNoGroupFits()
 	{
@@ -232,6 +233,7 @@ public class FlowTests
 		Assert.Contains("music Music/Boss (Loop)", Game.Log);
 	}
 
+	// 4PlayerVS leaves the static GameManager.mode at VS, which would break the next ADVENTURE load.
 	[Fact]
 	public void VersusEndsAtFiveHundredPointsWithTheWinnerAndScores()
 	{
