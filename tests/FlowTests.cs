@@ -13,6 +13,7 @@ public class FlowTests
 		var slimey = Lv.spawnGroupsAllowed[0].GetComponent<SpawnGroup>().enemyTypes[0];
 		return (GameObject)Object.Instantiate(slimey, new Vector3(x, 0, z), Quaternion.identity);
 	}
+	static void KillOnTether() { Slimey(0, 0); Game.Seconds(0.6f); }
 	static void Hold(int n, PowerupName p, int uses) { P(n).powerupHeld = p; P(n).powerupUses = uses; }
 	static void InOrder(params string[] lines)
 	{
@@ -144,16 +145,13 @@ public class FlowTests
 	{
 		void Start(WinCondition c, int target) { Game.Load("ADVENTURE"); Lv.InputLevelData(1, c, target); }
 		Start(WinCondition.ELIMINATION, 5);
-		Slimey(0, 0);
-		Game.Seconds(0.6f);
+		KillOnTether();
 		Assert.Contains("ELIMINATION: 1/5 (header)", Game.Screen);
 		Start(WinCondition.POINTS, 500);
-		Slimey(0, 0);
-		Game.Seconds(0.6f);
+		KillOnTether();
 		Assert.Contains("POINTS: 100/500 (header)", Game.Screen);
 		Start(WinCondition.LIGHT, 50);
-		Slimey(0, 0);
-		Game.Seconds(0.6f);
+		KillOnTether();
 		Assert.Contains("LIGHT: 0/50 (header)", Game.Screen);
 		Game.Seconds(1);
 		Assert.Matches(@"LIGHT: [1-9][\d.]*/50 \(header\)", Game.Screen);
@@ -208,8 +206,7 @@ public class FlowTests
 	{
 		Game.Load("ADVENTURE");
 		InOrder("music Music/In-Game D (Full)", "music Music/In-Game D (Loop)");
-		Slimey(0, 0);
-		Game.Seconds(0.6f);
+		KillOnTether();
 		Switch(5);
 		Assert.Contains("Level 6 (body)", Game.Screen);
 		InOrder("sound Audio/EnemySpawn", "sound Audio/EnemyDie", "sound Audio/Success", "music Music/In-Game L (Full)", "sound Audio/WhipCrack", "music Music/In-Game L (Loop)");
