@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests
+{
+	static Dictionary<string, GameObject> Start()
+	{
+		Game.Load("ADVENTURE");
+		var level = Game.Tagged("LevelContainer")[0].GetComponent<Level>();
+		level.paused = true;
+		return level.spawnGroupsAllowed.SelectMany(g => g.GetComponent<SpawnGroup>().enemyTypes).Distinct().ToDictionary(e => e.name);
+	}
+	static GameObject Put(GameObject prefab, float x, float z) { return (GameObject)Object.Instantiate(prefab, new Vector3(x, 0, z), Quaternion.identity); }
+	static Animator Anim(GameObject e) { return e.GetComponent<Enemy>().GetModel().GetComponent<Animator>(); }
+	static Vector3 At(string name) { return Game.Find(name).transform.position; }
+
+	[Fact]
+	public void EnemiesRoamChaseRamShootTrailExplodeAndLook()
+	{
+		var p = Start();
+		// invincible players keep the tether whole for the Rammer alone to cut
+		Game.Get<Player>("Player1").Invincible = Game.Get<Player>("Player2").Invincible = true;
+		GameObject slimey = Put(p["Slimey"], -30, -18), chaser = Put(p["Chaser"], 5, -12), rammer = Put(p["Rammer"], -14, -10),
+			spitter = Put(p["Spitter"], -12, -10), homer = Put(p["Homer"], 0, -15), lobber = Put(p["Lobber"], 12, -10),
+			trailer = Put(p["Trailer"], 20, -24), exploder = Put(p["Exploder"], -18, -10),
+			far = Put(p["Spitter"], -5, -26), hidden = Put(p["Homer"], 0, 13.5f);
+		var seen = new HashSet<Bullet>();
+		bool roamed = false, idled = false, chased = false, rammed = false, looked = false;
+		int burst = 0;
+		var last = slimey.transform.position;
+		for (int i = 1; i <= 28; i++) {
+			Game.Seconds(0.25f);
+			var speed = Anim(slimey).GetFloat("Speed");
+			roamed |= speed == 1 && slimey.transform.position != last;
+			idled |= roamed && speed == 0 && slimey.transform.position == last;
+			last = slimey.transform.position;
+			chased |= chaser && Anim(chaser).GetBool("Chase") && Vector3.Distance(chaser.transform.position, At("Player2")) < 4;
+			rammed |= rammer.tag == "Breaker";
+			var head = spitter.transform.FindChild("Head");
+			looked |= i == 8 && Vector3.Angle(head.forward, At("Player1") - head.position) < 10;
+			var bullets = Object.FindObjectsOfType<Bullet>();
+			seen.UnionWith(bullets);
+			burst = Mathf.Max(burst, bullets.Count(b => b.GetType() == typeof(Bullet)));
+		}
+		Assert.True(roamed && idled && chased && looked);
+		Assert.Contains("sound Audio/ChaserAlert", Game.Log);
+		Assert.True(Anim(rammer).triggers.Contains("Prepare") && rammed);
+		Assert.Contains("sound Audio/RammerRoar", Game.Log);
+		Assert.False(Game.Get<Tether>("Tether").Active);
+		Assert.Equal("Enemy", rammer.tag);
+		Assert.True(Game.Log.Split('\n').Count(l => l == "sound Audio/Spit") >= 3);
+		Assert.True(seen.Count(b => b is Homing) >= 3 && seen.Count(b => b is BulletLob) >= 3 && seen.Count(b => b is BulletTrail) >= 3);
+		Assert.True(Anim(spitter).triggers.Contains("Attack") && !Anim(far).triggers.Contains("Attack") && !Anim(hidden).triggers.Contains("Attack"));
+		Assert.True(exploder == null && burst > 30);
+		Assert.Contains("sound Audio/SplatExplode", Game.Log);
+	}
+}
