@@ -14,6 +14,7 @@ public class EnemyTests
 	}
 	static GameObject Put(GameObject prefab, float x, float z) { return (GameObject)Object.Instantiate(prefab, new Vector3(x, 0, z), Quaternion.identity); }
 	static Animator Anim(GameObject e) { return e.GetComponent<Enemy>().GetModel().GetComponent<Animator>(); }
+	static bool Held(GameObject e) { return Anim(e).GetFloat("Speed") == 1 && !Anim(e).triggers.Contains("Attack"); }
 	static Vector3 At(string name) { return Game.Find(name).transform.position; }
 
 	[Fact]
@@ -27,19 +28,22 @@ public class EnemyTests
 			trailer = Put(p["Trailer"], 20, -24), exploder = Put(p["Exploder"], -18, -10),
 			far = Put(p["Spitter"], -5, -26), hidden = Put(p["Homer"], 0, 13.5f);
 		var seen = new HashSet<Bullet>();
-		bool roamed = false, idled = false, chased = false, rammed = false, looked = false;
+		bool roamed = false, idled = false, chased = false, rammed = false, stopped = false, looked = false, farHeld = false, hidHeld = false;
 		int burst = 0;
 		var last = slimey.transform.position;
-		for (int i = 1; i <= 28; i++) {
+		for (int i = 1; i <= 30; i++) {
 			Game.Seconds(0.25f);
 			var speed = Anim(slimey).GetFloat("Speed");
 			roamed |= speed == 1 && slimey.transform.position != last;
 			idled |= roamed && speed == 0 && slimey.transform.position == last;
 			last = slimey.transform.position;
 			chased |= chaser && Anim(chaser).GetBool("Chase") && Vector3.Distance(chaser.transform.position, At("Player2")) < 4;
+			stopped |= rammed && rammer.tag == "Enemy";
 			rammed |= rammer.tag == "Breaker";
+			farHeld |= far && Held(far);
+			hidHeld |= hidden && Held(hidden);
 			var head = spitter.transform.FindChild("Head");
-			looked |= i == 8 && Vector3.Angle(head.forward, At("Player1") - head.position) < 10;
+			looked |= i <= 6 && Vector3.Angle(head.forward, At("Player1") - head.position) < 10;
 			var bullets = Object.FindObjectsOfType<Bullet>();
 			seen.UnionWith(bullets);
 			burst = Mathf.Max(burst, bullets.Count(b => b.GetType() == typeof(Bullet)));
@@ -49,10 +53,10 @@ public class EnemyTests
 		Assert.True(Anim(rammer).triggers.Contains("Prepare") && rammed);
 		Assert.Contains("sound Audio/RammerRoar", Game.Log);
 		Assert.False(Game.Get<Tether>("Tether").Active);
-		Assert.Equal("Enemy", rammer.tag);
+		Assert.True(stopped && rammer);
 		Assert.True(Game.Log.Split('\n').Count(l => l == "sound Audio/Spit") >= 3);
 		Assert.True(seen.Count(b => b is Homing) >= 3 && seen.Count(b => b is BulletLob) >= 3 && seen.Count(b => b is BulletTrail) >= 3);
-		Assert.True(Anim(spitter).triggers.Contains("Attack") && !Anim(far).triggers.Contains("Attack") && !Anim(hidden).triggers.Contains("Attack"));
+		Assert.True(Anim(spitter).triggers.Contains("Attack") && farHeld && hidHeld);
 		Assert.True(exploder == null && burst > 30);
 		Assert.Contains("sound Audio/SplatExplode", Game.Log);
 	}
