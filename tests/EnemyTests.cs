@@ -60,4 +60,38 @@ public class EnemyTests
 		Assert.True(exploder == null && burst > 30);
 		Assert.Contains("sound Audio/SplatExplode", Game.Log);
 	}
+
+	[Fact]
+	public void BulletsFlyHomeBurstStayAndDieOnContactOrExpiry()
+	{
+		var p = Start();
+		GameObject Shot(string enemy, float x, float z, Vector3 dir)
+		{
+			var bullet = Game.Field<GameObject>(p[enemy].GetComponent<Enemy>(), "bullet");
+			var b = (GameObject)Object.Instantiate(bullet, new Vector3(x, 0, z), Quaternion.LookRotation(dir));
+			b.GetComponent<Bullet>().SetDirection(dir);
+			return b;
+		}
+		var rock = Game.Tagged("Obstacle")[0].transform.position;
+		var pillar = Game.Tagged("ObstacleTall")[0].transform.position;
+		GameObject straight = Shot("Spitter", -20, -32, Vector3.right), player = Shot("Spitter", -15, 0, Vector3.right),
+			tether = Shot("Spitter", 0, -6, Vector3.forward), trail = Shot("Trailer", 2, 0, -Vector3.right),
+			low = Shot("Spitter", rock.x, rock.z - 6, Vector3.forward), tall = Shot("Spitter", pillar.x, pillar.z - 6, Vector3.forward),
+			homing = Shot("Homer", -1, -10, Vector3.forward), lob = Shot("Lobber", 25, -20, -Vector3.right);
+		Game.Seconds(1.5f);
+		Assert.False(player.GetComponent<Bullet>().Active);
+		Assert.True(player.transform.position.x < -6);
+		Assert.True(homing.transform.forward.x < -0.3f);
+		var second = Shot("Homer", -1, -10, Vector3.forward);
+		Game.Seconds(1);
+		Assert.True(second.transform.forward.x > 0.3f);
+		Object.Destroy(second);
+		Assert.True(!player && !tether && !low && !tall && trail && straight);
+		Assert.True(Vector3.Distance(straight.transform.position, new Vector3(4, 0, -32)) < 1);
+		var end = lob.transform.position + -Vector3.right * 5;
+		Game.Seconds(0.8f);
+		Assert.True(!lob.GetComponent<Bullet>().Active && Object.FindObjectsOfType<Bullet>().Count(b => b.GetType() == typeof(Bullet) && Vector3.Distance(b.transform.position, end) < 6) >= 5);
+		Game.Seconds(0.5f);
+		Assert.False(straight);
+	}
 }
