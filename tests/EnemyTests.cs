@@ -75,7 +75,7 @@ public class EnemyTests
 		var rock = Game.Tagged("Obstacle")[0].transform.position;
 		var pillar = Game.Tagged("ObstacleTall")[0].transform.position;
 		GameObject straight = Shot("Spitter", -20, -32, Vector3.right), player = Shot("Spitter", -15, 0, Vector3.right),
-			tether = Shot("Spitter", 0, -6, Vector3.forward), trail = Shot("Trailer", 2, 0, -Vector3.right),
+			tether = Shot("Spitter", 1, 7, -Vector3.forward), trail = Shot("Trailer", 2, 0, -Vector3.right),
 			low = Shot("Spitter", rock.x, rock.z - 6, Vector3.forward), tall = Shot("Spitter", pillar.x, pillar.z - 6, Vector3.forward),
 			homing = Shot("Homer", -1, -10, Vector3.forward), lob = Shot("Lobber", 25, -20, -Vector3.right);
 		Game.Seconds(1.5f);
