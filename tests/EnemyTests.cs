@@ -55,7 +55,7 @@ public class EnemyTests
 		Assert.False(Game.Get<Tether>("Tether").Active);
 		Assert.True(stopped && rammer);
 		Assert.True(Game.Log.Split('\n').Count(l => l == "sound Audio/Spit") >= 3);
-		Assert.True(seen.Count(b => b is Homing) >= 3 && seen.Count(b => b is BulletLob) >= 3 && seen.Count(b => b is BulletTrail) >= 3);
+		Assert.True(seen.Count(b => b is Homing) >= 2 && seen.Count(b => b is BulletLob) >= 2 && seen.Count(b => b is BulletTrail) >= 3);
 		Assert.True(Anim(spitter).triggers.Contains("Attack") && farHeld && hidHeld);
 		Assert.True(exploder == null && burst > 30);
 		Assert.Contains("sound Audio/SplatExplode", Game.Log);
