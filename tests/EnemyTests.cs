@@ -46,7 +46,7 @@ public class EnemyTests
 			looked |= i <= 6 && Vector3.Angle(head.forward, At("Player1") - head.position) < 10;
 			var bullets = Object.FindObjectsOfType<Bullet>();
 			seen.UnionWith(bullets);
-			burst = Mathf.Max(burst, bullets.Count(b => b.GetType() == typeof(Bullet)));
+			burst = System.Math.Max(burst, bullets.Count(b => b.GetType() == typeof(Bullet)));
 		}
 		Assert.True(roamed && idled && chased && looked);
 		Assert.Contains("sound Audio/ChaserAlert", Game.Log);
