@@ -154,10 +154,10 @@ namespace UnityEngine
 
 		static void Send((Collider, Collider) pair, string message)
 		{
-			// a contact whose collider an earlier message of this step switched off sends no more, but its exit
-			bool Live(Collider self, Collider other) { return !self.Dead && (message == "OnTriggerExit" || self.enabled && other.enabled); }
+			// a contact whose collider was switched off by another contact's message of this step sends no more, but its exit
+			if (message != "OnTriggerExit" && !(pair.Item1.enabled && pair.Item2.enabled)) return;
 			foreach (var (self, other) in new[] { pair, (pair.Item2, pair.Item1) })
-				foreach (var c in self.gameObject.components.ToArray()) if (c is MonoBehaviour && Live(self, other)) Host.Message(c, message, other);
+				foreach (var c in self.gameObject.components.ToArray()) if (c is MonoBehaviour && !self.Dead) Host.Message(c, message, other);
 		}
 
 		static bool Cast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
