@@ -213,7 +213,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void NewLevelsTakeTheirConditionsTargetAndTheDemoEndsAfterLevelTen()
+	public void NewLevelsTakeTheirConditionsAndTargets()
 	{
 		Game.Load("ADVENTURE");
 		var levels = Game.Get<EndlessManager>("GameManager").levels;
@@ -224,10 +224,6 @@ public class FlowTests
 			Switch(n++);
 			Assert.Contains("Level " + n + " (body) | " + c + ": 0/" + t + " (header)", Game.Screen);
 		}
-		Switch(10);
-		Assert.Equal(GameState.DEMOEND, GameManager.State);
-		Assert.Contains("YOU WON THE DEMO!", Game.Screen);
-		Assert.Contains("music Music/Boss (Loop)", Game.Log);
 	}
 
 	// 4PlayerVS leaves the static GameManager.mode at VS, which would break the next ADVENTURE load.

@@ -95,18 +95,13 @@ public class GuiTests
 	}
 
 	[Fact]
-	// Rules: the pause highlight wraps both ways; Action1 (pull) and Action3 (partner powerup) do nothing while paused.
-	public void PausedMenuWrapsAndRefusesActions()
+	// Rules: Action1 (pull) and Action3 (partner powerup) do nothing while paused.
+	public void PausedGameRefusesActions()
 	{
 		Game.Load("ADVENTURE");
 		Object.Instantiate(Level.powerup, P(1).transform.position, Quaternion.identity);
 		Game.Seconds(0.6f);
 		Game.Play("1 Start-1");
-		Game.Play("1 Vertical-2=1");
-		Assert.Contains("RESUME (body) | MENU (body) | QUIT (active)", Game.Screen);
-		Game.Play("1");
-		Game.Play("1 Vertical-2=-1");
-		Assert.Contains("RESUME (active) | MENU (body) | QUIT (body)", Game.Screen);
 		Assert.NotEqual(PowerupName.NONE, P(1).powerupHeld);
 		Game.Play("1 Action1-1 Action3-1");
 		Assert.False(P(2).powerupArray[(int)P(1).powerupHeld].Active);

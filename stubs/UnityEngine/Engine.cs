@@ -237,8 +237,8 @@ namespace UnityEngine
 		static System.Random random = new System.Random();
 		public static void InitState(int seed) { random = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
-		public static float value { get { return (float)random.NextDouble(); } }
+		public static float Range(float min, float max) { return min + value * (max - min); }
+		public static float value { get { return random.Next(1 << 24) / (float)((1 << 24) - 1); } }
 	}
 
 	public static class Resources
