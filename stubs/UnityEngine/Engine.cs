@@ -15,6 +15,7 @@ namespace UnityEngine
 
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		internal static readonly List<string> buildOrder = new List<string>();
+		// the loaded scene's live objects in creation order, and their colliders: the destroyed and prefabs leave both
 		internal static readonly List<GameObject> scene = new List<GameObject>();
 		internal static readonly List<Collider> colliders = new List<Collider>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -46,6 +47,7 @@ namespace UnityEngine
 				t.gameObject.prefab = true;
 				scene.Remove(t.gameObject);
 			}
+			colliders.RemoveAll(c => c.gameObject.prefab);
 			return go;
 		}
 
@@ -54,8 +56,6 @@ namespace UnityEngine
 			log.Add(line);
 			Logged?.Invoke(line);
 		}
-
-		internal static IEnumerable<GameObject> Live() { return scene.Where(g => !g.destroyed); }
 
 		static Behaviour[] Behaviours() { return scene.ToArray().SelectMany(g => g.components.ToArray()).OfType<Behaviour>().ToArray(); }
 

@@ -40,7 +40,7 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return Host.Live().SelectMany(g => g.components).OfType<T>().Where(c => !IsNull(c)).ToArray();
+			return Host.scene.SelectMany(g => g.components).OfType<T>().Where(c => !IsNull(c)).ToArray();
 		}
 	}
 
@@ -112,11 +112,10 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		static IEnumerable<GameObject> Found() { return Host.Live(); }
-		public static GameObject Find(string name) { return Found().FirstOrDefault(g => g.name == name); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Found().FirstOrDefault(g => g.tag == tag); }
+		public static GameObject Find(string name) { return Host.scene.FirstOrDefault(g => g.name == name); }
+		public static GameObject FindGameObjectWithTag(string tag) { return Host.scene.FirstOrDefault(g => g.tag == tag); }
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Found().Where(g => g.tag == tag).ToArray(); }
+		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.scene.Where(g => g.tag == tag).ToArray(); }
 	}
 
 	public class Component : Object

@@ -129,9 +129,9 @@ namespace UnityEngine
 
 		internal static void Reset() { contacts.Clear(); }
 
-		static Collider[] Active() { return Host.colliders.Where(c => c.enabled && !c.gameObject.prefab && !c.Dead).ToArray(); }
+		static Collider[] Active() { return Host.colliders.Where(c => c.enabled).ToArray(); }
 
-		static Collider[] InMask(int mask) { return Host.colliders.Where(c => (mask & (1 << c.gameObject.layer)) != 0 && c.enabled && !c.gameObject.prefab && !c.Dead).ToArray(); }
+		static Collider[] InMask(int mask) { return Host.colliders.Where(c => c.enabled && (mask & (1 << c.gameObject.layer)) != 0).ToArray(); }
 
 		internal static void Step()
 		{
