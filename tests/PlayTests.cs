@@ -26,7 +26,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void PlayersMoveNormalisedTurnAnimateAndStayInTheArena()
+	public void PlayersMoveNormalisedTurnAnimateStopAtPillarsAndStayInTheArena()
 	{
 		Game.Load("ADVENTURE");
 		Game.Seconds(1, "Horizontal-1 Vertical-1");
@@ -38,6 +38,11 @@ public class PlayTests
 		Game.Seconds(2, "HorizontalKey-2");
 		Assert.Equal(0, anim.GetFloat("Speed"));
 		Near(new Vector3(39, 0, 0), P(2).position);
+		P(1).position = new Vector3(0, 0, 5);
+		Game.Seconds(0.5f, "Vertical-1");
+		Near(new Vector3(0, 0, 10), P(1).position);
+		Game.Seconds(0.5f, "Horizontal-1=0.3 Vertical-1");
+		Assert.True(P(1).position.z > 13 && P(1).position.x > 1, "" + P(1).position);
 	}
 
 	[Fact]
@@ -60,7 +65,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void PullBringsThePartnerFurtherWhileHeldAndOverLowRocks()
+	public void PullBringsThePartnerFurtherWhileHeldAndOverTheLowRockThatStopsWalking()
 	{
 		Game.Load("ADVENTURE");
 		Game.Play("1 Action1-1");
@@ -70,7 +75,9 @@ public class PlayTests
 		Game.Seconds(0.6f, "Action1-1");
 		Game.Seconds(0.4f);
 		Assert.True(P(2).position.x - x > 35, "" + P(2).position);
-		Place(-30, 8, 4, 8);
+		Place(-30, 8, -8, 8);
+		Game.Seconds(0.5f, "Horizontal-2=-1");
+		Near(new Vector3(-13.5f, 0, 8), P(2).position);
 		Game.Play("1 Action1-1");
 		Game.Seconds(0.6f);
 		Assert.True(P(2).position.x < -18.5f, "" + P(2).position);

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine's physics (UnityEngine), written for this project: sphere, box and character
-// controller shapes, trigger messages between overlapping colliders, and line, sphere-cast and sphere queries.
+// controller shapes, trigger messages between overlapping colliders, line, sphere-cast and sphere queries, and a
+// character controller that solid colliders stop.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -36,6 +37,14 @@ namespace UnityEngine
 			return true;
 		}
 
+		// How far a sphere at p of radius r must move to just touch this shape, or zero when it does not overlap it
+		internal virtual Vector3 PushOut(Vector3 p, float r)
+		{
+			Vector3 d = p - WorldCenter;
+			float depth = WorldRadius + r - d.magnitude;
+			return depth > 0 ? (d == Vector3.zero ? Vector3.right : d.normalized) * depth : Vector3.zero;
+		}
+
 		// Sphere with sphere, sphere with box; box with box as box with the other's bounding sphere
 		internal bool Overlaps(Collider other) { return this is BoxCollider ? Contains(other.WorldCenter, other.WorldRadius) : other.Contains(WorldCenter, WorldRadius); }
 	}
@@ -54,7 +63,17 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		internal override Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
 		internal override float WorldRadius { get { return radius * MaxScale; } }
-		public void Move(Vector3 motion) { if (enabled) transform.position += motion; }
+
+		// Moves, then stands clear of every enabled solid Sphere or Box collider of another object on a colliding layer
+		public void Move(Vector3 motion)
+		{
+			if (!enabled) return;
+			transform.position += motion;
+			foreach (var c in Host.colliders.ToArray()) {
+				if (!c.enabled || c.isTrigger || c is CharacterController || c.gameObject == gameObject || Physics.Ignored(gameObject.layer, c.gameObject.layer)) continue;
+				transform.position += c.PushOut(WorldCenter, WorldRadius);
+			}
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -71,6 +90,18 @@ namespace UnityEngine
 			Vector3 l = Local(p), h = Half;
 			var closest = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
 			return (l - closest).magnitude < r || r == 0 && l == closest;
+		}
+
+		internal override Vector3 PushOut(Vector3 p, float r)
+		{
+			Vector3 l = Local(p), h = Half;
+			var closest = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
+			Vector3 d = l - closest;
+			if (d != Vector3.zero) return d.magnitude < r ? transform.rotation * (d.normalized * (r - d.magnitude)) : Vector3.zero;
+			// the centre is inside: out through the nearest face
+			Vector3 gap = h - new Vector3(Mathf.Abs(l.x), Mathf.Abs(l.y), Mathf.Abs(l.z)) + Vector3.one * r;
+			Vector3 push = gap.x <= gap.y && gap.x <= gap.z ? new Vector3(Mathf.Sign(l.x) * gap.x, 0, 0) : gap.y <= gap.z ? new Vector3(0, Mathf.Sign(l.y) * gap.y, 0) : new Vector3(0, 0, Mathf.Sign(l.z) * gap.z);
+			return transform.rotation * push;
 		}
 
 		internal override bool Ray(Vector3 origin, Vector3 dir, float inflate, out float distance, out Vector3 normal)
@@ -126,6 +157,11 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+		// The project's layer collision settings: a controller passes through a collider on a layer ignored with its own
+		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2))); }
+		internal static bool Ignored(int layer1, int layer2) { return ignoredLayers.Contains((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2))); }
 
 		internal static void Reset() { contacts.Clear(); }
 
