@@ -226,24 +226,33 @@ public class FlowTests
 		}
 	}
 
-	// 4PlayerVS leaves the static GameManager.mode at VS, which would break the next ADVENTURE load.
 	[Fact]
-	public void VersusEndsAtFiveHundredPointsWithTheWinnerAndScores()
+	public void VersusEndsAtFiveHundredPointsWithTheWinnerAndScoresThenRestartsAndLeavesForAnAdventure()
 	{
-		try {
-			Game.Load("4PlayerVS");
-			Game.Seconds(0.6f);
-			var slimeys = Game.Tagged("Enemy");
-			for (int i = 0; i < 4; i++) slimeys[i].transform.position = new Vector3(i - 2, 0, 0);
-			Game.Play("2");
-			Assert.Equal(400, GameManager.GetScores()[0]);
-			Assert.Equal(GameState.PLAY, GameManager.State);
-			slimeys[4].transform.position = Vector3.zero;
-			Game.Play("2");
-			Assert.Contains("PLAYER 1 IS WINNER (title)", Game.Screen);
-			Assert.Contains("Player 1: 500 (header) | Player 2: 0 (header)", Game.Screen);
-			Assert.Contains("sound Audio/GameOver", Game.Log);
-		}
-		finally { GameManager.mode = GameMode.ADVENTURE; }
+		Game.Load("4PlayerVS");
+		Game.Seconds(0.6f);
+		var slimeys = Game.Tagged("Enemy");
+		for (int i = 0; i < 4; i++) slimeys[i].transform.position = new Vector3(i - 2, 0, 0);
+		Game.Play("2");
+		Assert.Equal(400, GameManager.GetScores()[0]);
+		Assert.Equal(GameState.PLAY, GameManager.State);
+		slimeys[4].transform.position = Vector3.zero;
+		Game.Play("2");
+		Assert.Contains("PLAYER 1 IS WINNER (title)", Game.Screen);
+		Assert.Contains("Player 1: 500 (header) | Player 2: 0 (header)", Game.Screen);
+		Assert.Contains("sound Audio/GameOver", Game.Log);
+		Game.Play("1 Action1-1");
+		Game.Play("1");
+		Assert.Equal(6, Game.Tagged("Enemy").Length);
+		Game.Play("1 Start-1");
+		Game.Play("1 Vertical-1=-1");
+		Game.Play("1 Action1-1");
+		Game.Seconds(1.2f);
+		foreach (var line in new[] { "1 Action1-1", "1 Horizontal-1=-1", "1 Horizontal-2=1", "1 Start-1" }) Game.Play(line);
+		Game.Play("2");
+		Assert.Contains("Level 1 (body) | ELIMINATION: 0/34 (header)", Game.Screen);
+		Game.Seconds(3.1f);
+		InOrder("load 4PlayerVS", "load MainMenu", "load ADVENTURE", "sound Audio/EnemySpawn");
+		Assert.DoesNotContain("exception", Game.Log);
 	}
 }

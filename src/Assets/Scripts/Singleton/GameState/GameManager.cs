@@ -67,6 +67,7 @@ public class GameManager : MonoBehaviour {
 		Entity.OnDie -= OnEntityDie;
 		Entity.OnActiveChange -= OnEntityActiveChange;
 		Player.OnProximityEvent -= OnProximity;
+		mode = GameMode.ADVENTURE;
 	}
 
 	void Start() {
