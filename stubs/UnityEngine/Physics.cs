@@ -69,7 +69,7 @@ namespace UnityEngine
 		{
 			if (!enabled) return;
 			transform.position += motion;
-			foreach (var c in Host.colliders.ToArray()) {
+			foreach (var c in Host.colliders) {
 				if (!c.enabled || c.isTrigger || c is CharacterController || c.gameObject == gameObject || Physics.Ignored(gameObject.layer, c.gameObject.layer)) continue;
 				transform.position += c.PushOut(WorldCenter, WorldRadius);
 			}
@@ -84,19 +84,17 @@ namespace UnityEngine
 		Vector3 Half { get { Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
 		internal override float WorldRadius { get { return Half.magnitude; } }
 		Vector3 Local(Vector3 p) { return Quaternion.Inverse(transform.rotation) * (p - WorldCenter); }
+		Vector3 Closest(Vector3 l) { Vector3 h = Half; return new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z)); }
 
 		internal override bool Contains(Vector3 p, float r)
 		{
-			Vector3 l = Local(p), h = Half;
-			var closest = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
+			Vector3 l = Local(p), closest = Closest(l);
 			return (l - closest).magnitude < r || r == 0 && l == closest;
 		}
 
 		internal override Vector3 PushOut(Vector3 p, float r)
 		{
-			Vector3 l = Local(p), h = Half;
-			var closest = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
-			Vector3 d = l - closest;
+			Vector3 l = Local(p), h = Half, d = l - Closest(l);
 			if (d != Vector3.zero) return d.magnitude < r ? transform.rotation * (d.normalized * (r - d.magnitude)) : Vector3.zero;
 			// the centre is inside: out through the nearest face
 			Vector3 gap = h - new Vector3(Mathf.Abs(l.x), Mathf.Abs(l.y), Mathf.Abs(l.z)) + Vector3.one * r;
@@ -160,8 +158,9 @@ namespace UnityEngine
 		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
 		// The project's layer collision settings: a controller passes through a collider on a layer ignored with its own
-		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2))); }
-		internal static bool Ignored(int layer1, int layer2) { return ignoredLayers.Contains((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2))); }
+		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add(LayerPair(layer1, layer2)); }
+		internal static bool Ignored(int layer1, int layer2) { return ignoredLayers.Contains(LayerPair(layer1, layer2)); }
+		static (int, int) LayerPair(int a, int b) { return (System.Math.Min(a, b), System.Math.Max(a, b)); }
 
 		internal static void Reset() { contacts.Clear(); }
 
