@@ -155,6 +155,7 @@ public class FlowTests
 		Assert.Contains("LIGHT: 0/50 (header)", Game.Screen);
 		Game.Seconds(1);
 		Assert.Matches(@"LIGHT: [1-9][\d.]*/50 \(header\)", Game.Screen);
+		Assert.Null(RenderTexture.active);
 		Start(WinCondition.SURVIVAL, 1);
 		Game.Seconds(0.5f);
 		Assert.Contains("SURVIVAL: 0.5/1 (header)", Game.Screen);

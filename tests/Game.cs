@@ -16,8 +16,7 @@ public static class Game
 	{
 		GameManager.State = GameState.MENU;
 		GUIManager.State = MenuState.MAIN;
-		GameManager.StartGame("ADVENTURE", new[] { "1", "2" });
-		Host.LoadScene(scene);
+		GameManager.StartGame(scene, new[] { "1", "2" });
 		Host.quit = false;
 		UnityEngine.Random.InitState(seed);
 		Host.log.Clear();

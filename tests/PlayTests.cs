@@ -185,6 +185,10 @@ public class PlayTests
 		Game.Seconds(0.5f, "Vertical-1=-1");
 		Game.Seconds(1);
 		Assert.True(tuft.localScale.x > small + 0.05f, "" + tuft.localScale);
+		Game.Get<GenerateGrass>("Grass").density = 0.5f;
+		Object.Instantiate(Game.Find("Grass"));
+		Game.Play("1");
+		Assert.InRange(Game.Get<MeshFilter>("Grass").mesh.vertices.Length / 4, 19600, 20400);
 	}
 
 	[Fact]

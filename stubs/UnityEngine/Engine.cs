@@ -150,7 +150,7 @@ namespace UnityEngine
 			if (obj.Dead) return;
 			if (!(obj is GameObject go)) {
 				obj.destroyed = true;
-				((Component)obj).gameObject.components.Remove((Component)obj);
+				if (obj is Component c) c.gameObject.components.Remove(c);
 				colliders.Remove(obj as Collider);
 				return;
 			}

@@ -39,7 +39,7 @@ public class GenerateGrass : MonoBehaviour {
 			zBound = GameManager.gameBounds.y;
 		}
 
-		CombineInstance[] combine = new CombineInstance[(int)(xBound * 2 * (zBound * 2))];
+		CombineInstance[] combine = new CombineInstance[(int)((xBound * 2 / density + 1) * (zBound * 2 / density + 1))];
 		float rX = -xBound;
 		while (rX < xBound) {
 			for (float rZ = -zBound; rZ < zBound; rZ += density) {

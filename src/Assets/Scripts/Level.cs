@@ -271,6 +271,9 @@ public class Level : MonoBehaviour {
 		tempTexture.Apply();
 
 		Color[] pixels = tempTexture.GetPixels();
+		RenderTexture.active = null;
+		Destroy(renderTex);
+		Destroy(tempTexture);
 		float lightness = 0;
 		foreach (Color pixel in pixels) {
 			if (pixel.grayscale > 0.01f) {

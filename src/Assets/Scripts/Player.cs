@@ -220,7 +220,7 @@ public class Player : Entity {
 	void OnTriggerEnter (Collider other)
 	{
 		// player dying..
-		if (other.gameObject.layer == 8 && !invincible) {
+		if (other.gameObject.layer == 8 && !invincible && Active) {
 			Die ();
 		}
 		// powerup pickup..

@@ -89,7 +89,7 @@ public class SpawnGroup : MonoBehaviour {
 	}
 
 	void Spawn(GameObject enemy, Vector3 pos) {
-		GameObject newEnemy = (GameObject)Instantiate(enemy, SpawnPointManager.GetClosestPoint(pos), new Quaternion(0, 0, 0, 0));
+		GameObject newEnemy = (GameObject)Instantiate(enemy, SpawnPointManager.GetClosestPoint(pos), Quaternion.identity);
 		if (GameObject.FindGameObjectWithTag("LevelContainer")) {
 			newEnemy.transform.parent = GameObject.FindGameObjectWithTag("LevelContainer").transform;
 		}

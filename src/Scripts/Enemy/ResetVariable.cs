@@ -17,22 +17,32 @@ public class ResetVariable
 	{
 		get { return set; }
 		set {
-			set = value;
-			
-			if (set) 
+			lock (this)
 			{
-				System.Threading.TimerCallback timerDelegate = delegate (object state) 
+				set = value;
+				
+				if (set) 
 				{
-					Set = false;
-					timer.Dispose ();
-				};
+					System.Threading.Timer own = null;
+					System.Threading.TimerCallback timerDelegate = delegate (object state) 
+					{
+						lock (this)
+						{
+							//Only the latest timer clears the flag
+							if (timer != own)
+								return;
+							Set = false;
+							timer.Dispose ();
+						}
+					};
 
-				timer = new System.Threading.Timer (timerDelegate, null, (int)(delayTime * 1000), System.Threading.Timeout.Infinite);
-			} 
-			else 
-			{
-				if(timer != null)
-					timer.Dispose ();
+					own = timer = new System.Threading.Timer (timerDelegate, null, (int)(delayTime * 1000), System.Threading.Timeout.Infinite);
+				} 
+				else 
+				{
+					if(timer != null)
+						timer.Dispose ();
+				}
 			}
 		}
 	}

@@ -19,7 +19,7 @@ public class BulletLob: Bullet {
 		if (spawnObject != null) {
 			Instantiate(spawnObject, transform.position, transform.rotation);
 			for (int i = 0; i < spawnCount; i++) {
-				Instantiate(spawnObject, transform.position + (new Vector3(Random.Range(0,1f),0,Random.Range(0,1f)) + direction).normalized * Random.Range(1,maxSpread), transform.rotation);
+				Instantiate(spawnObject, transform.position + (new Vector3(Random.Range(-1f,1f),0,Random.Range(-1f,1f)) + direction).normalized * Random.Range(1,maxSpread), transform.rotation);
 			}
 		}
 

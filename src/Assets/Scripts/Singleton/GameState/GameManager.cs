@@ -185,7 +185,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void GamePositionChange() {
-		if (endlessManager != null && endlessManager.TransitionState == TransitionState.IN) {
+		if (endlessManager == null || endlessManager.TransitionState == TransitionState.IN) {
 			return;
 		}
 
@@ -270,7 +270,7 @@ public class GameManager : MonoBehaviour {
 
 	public static void StartGame(string level, string[] characters) {
 		characterSelections = characters;
-		Application.LoadLevel("ADVENTURE");
+		Application.LoadLevel(level);
 	}
 
 	void EndGame() {
