@@ -264,7 +264,7 @@ public class GUIManager : MonoBehaviour {
 			GUI.Label (new Rect (Screen.width/2-125,Screen.height/2-250,150,100), "GAME OVER",titleStyle);
 			GUI.Label (new Rect (Screen.width/2-75,Screen.height/2-150,150,100), "Succumbed to the slime at: ",centeredStyle);
 			if (GameManager.endlessManager != null) {
-				GUI.Label (new Rect (Screen.width/2-75,Screen.height/2-100,150,100), "Level "+GameObject.Find("GameManager").GetComponent<EndlessManager>().GetLevelInfo()[3],centeredStyle);
+				GUI.Label (new Rect (Screen.width/2-75,Screen.height/2-100,150,100), "Level "+GameManager.endlessManager.GetLevelInfo()[3],centeredStyle);
 			}
 		}
 		//Draw Buttons;
@@ -314,7 +314,7 @@ public class GUIManager : MonoBehaviour {
 
 		GUI.Label (new Rect (Screen.width / 2 - 100, Screen.height - 50, 200, 50), "BRAMBLELASH 0.5 PRE-ALPHA",alphaStyle);
 
-		if (GameManager.endlessManager != null && GameObject.Find("GameManager").GetComponent<EndlessManager>().IsLevelWon() && showArrow) {
+		if (GameManager.endlessManager != null && GameManager.endlessManager.IsLevelWon() && showArrow) {
 			Color temp = Color.white;
 			temp.a = Mathf.Sin(Time.time*3);
 			GUI.color = temp;
