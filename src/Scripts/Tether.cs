@@ -142,9 +142,9 @@ public class Tether : MonoBehaviour {
 		bool finalPart = false;
 		Vector3 storedPull = new Vector3(0,0,0);
 		Vector3 moveVector = new Vector3(0,0,0);					//Direction of pull
-		int playerNumber = (head.gameObject.GetComponent<Player>().playerNumber);
+		int playerNumber = head.gameObject.GetComponent<Player>().playerNumber;
 		if (head == player) {
-			playerNumber = (tail.gameObject.GetComponent<Player>().playerNumber);
+			playerNumber = tail.gameObject.GetComponent<Player>().playerNumber;
 		}
 
 		//Pull your team mate so for so long, unless is stucked on something or the rope

@@ -96,7 +96,7 @@ public class CameraManager : MonoBehaviour
 		{
 			foreach (GameObject p2 in points)
 			{
-				dist = (((p.transform.position) - (p2.transform.position)).magnitude);
+				dist = (p.transform.position - p2.transform.position).magnitude;
 				
 				if (dist > maxDist)
 				{

@@ -412,8 +412,7 @@ public class Enemy : Entity
 		}
 		
 		//Get a direction perpendicular to the tether line
-		Vector3 direction;
-		direction = new Vector3();
+		Vector3 direction = new Vector3();
 			direction.x = fleeTailPos.z - fleeHeadPos.z; 
 			direction.z = -(fleeTailPos.x - fleeHeadPos.x);
 

@@ -196,7 +196,6 @@ public class Level : MonoBehaviour {
 		//Spawn powerup every 4 waves
 		if (waveNumber % 4 == 0) {
 			Vector3 pos = RandomPointArea();
-			pos += new Vector3(0, 0, 0);
 
 
 			GameObject newPowerup = (GameObject)Instantiate(powerup, SpawnPointManager.GetClosestPoint(pos), new Quaternion(0, 0, 0, 0));
@@ -211,7 +210,7 @@ public class Level : MonoBehaviour {
 		bool[] testedSpawnGroups = new bool[spawnGroupsAllowed.Length];
 
 		while (enemyNum > 0) {
-			int randNum = (int)Random.Range(0, spawnGroupsAllowed.Length);
+			int randNum = Random.Range(0, spawnGroupsAllowed.Length);
 				while (testedSpawnGroups[randNum] == true) {
 					randNum = Random.Range(0, spawnGroupsAllowed.Length);
 				}

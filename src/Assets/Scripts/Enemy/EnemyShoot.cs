@@ -60,8 +60,7 @@ public class EnemyShoot : EnemyWander
 			// look for an active player in range with a clear line of sight
 			foreach (GameObject player in players) {
 				if (player.GetComponent<Player> ().Active && Vector3.Distance (transform.position, player.transform.position) < range) {
-					LayerMask tempMask = new LayerMask ();
-					tempMask = (1 << LayerMask.NameToLayer("ObstacleTall")) | (1 << LayerMask.NameToLayer("ObstacleMedium")) | (1 << LayerMask.NameToLayer("Default"));
+					LayerMask tempMask = (1 << LayerMask.NameToLayer("ObstacleTall")) | (1 << LayerMask.NameToLayer("ObstacleMedium")) | (1 << LayerMask.NameToLayer("Default"));
 					if (!Physics.Linecast (transform.position, player.transform.position, tempMask)) {
 						targetPlayer = player;
 						CurrentState = Shoot;

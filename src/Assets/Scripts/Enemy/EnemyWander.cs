@@ -27,13 +27,12 @@ public class EnemyWander : Enemy
 
 
 		// reflect off walls along target direction
-		LayerMask tempMask = new LayerMask ();
-		tempMask = (1 << LayerMask.NameToLayer("ObstacleTall")) | (1 << LayerMask.NameToLayer("ObstacleMedium")) | (1 << LayerMask.NameToLayer("ObstacleShort")) | (1 << LayerMask.NameToLayer("Default"));       
+		LayerMask tempMask = (1 << LayerMask.NameToLayer("ObstacleTall")) | (1 << LayerMask.NameToLayer("ObstacleMedium")) | (1 << LayerMask.NameToLayer("ObstacleShort")) | (1 << LayerMask.NameToLayer("Default"));       
 		RaycastHit hit = new RaycastHit();
 		float desiredWidth = 1.5f;
 		if (Physics.SphereCast (transform.position, desiredWidth, newTarget, out hit, wanderRange - desiredWidth, tempMask)) {
 			Debug.DrawLine (transform.position, transform.position + newTarget * wanderRange, Color.red);
-			moveTarget.position = transform.position + Quaternion.AngleAxis((float)Random.Range (-90, 90), transform.up) * (hit.normal * wanderRange);
+			moveTarget.position = transform.position + Quaternion.AngleAxis(Random.Range (-90, 90), transform.up) * (hit.normal * wanderRange);
 			Debug.DrawLine (transform.position, moveTarget.position, Color.blue);
 		}
 
