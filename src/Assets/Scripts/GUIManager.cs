@@ -285,7 +285,7 @@ public class GUIManager : MonoBehaviour {
 	private void DrawPlayGUI () {
 
 		if (GameManager.endlessManager != null && GameManager.mode == GameMode.ADVENTURE) {
-			string[] infos = GameObject.Find("GameManager").GetComponent<EndlessManager>().GetLevelInfo();
+			string[] infos = GameManager.endlessManager.GetLevelInfo();
 			GUI.BeginGroup(new Rect(20,20,500,300));
 			GUI.Label(new Rect(10,0,90,30),"Level "+infos[3],bodyStyle); //Display level
 			GUI.Label(new Rect(15,30,500,100),infos[0]+": "+infos[2]+"/"+infos[1],headerStyle); //Display level objective
