@@ -207,9 +207,7 @@ public class GameManager : MonoBehaviour {
 		
 		mainCamera.transform.position = new Vector3(mainCamera.transform.position.x - offset, mainCamera.transform.position.y, mainCamera.transform.position.z);
 		
-		if (endlessManager != null) {
-			endlessManager.TransitionState = TransitionState.IN;
-		}
+		endlessManager.TransitionState = TransitionState.IN;
 	}
 
 	void BoundsTest() {
